@@ -79,6 +79,7 @@ public static class Program
         if (playable)
         {
             figure.AddComponent<AudioSource>();
+            // O, shapes[1], does not turn.
             figure.AddComponent<FigureControl>().canRotate = shape != shapes[1];
         }
         else
