@@ -127,8 +127,8 @@ public class FigureControl : MonoBehaviour
 
         foreach (Transform childObject in transform)
         {
-			// Blocks in the top row or above it are not looked up in the grid.
-			if (childObject.transform.position.y < GameVariables.field_height - 1)
+			// Blocks above the top row are not looked up in the grid.
+			if (childObject.transform.position.y < GameVariables.field_height)
 			{   
 				if (GameGlass.field[Mathf.RoundToInt(childObject.transform.position.x), Mathf.FloorToInt(childObject.transform.position.y)] == 1)
 					return true;
@@ -300,16 +300,21 @@ public class FigureControl : MonoBehaviour
                 MoveRight();
 
             }
-            if (Input.GetKeyDown(KeyCode.Space))
-            {
-                Rotate();
-            }
             if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow))
             {
                 SpeedUpFalling();
             }
             else speed = GameVariables.gameSpeed;
 
+        }
+    }
+
+    // A key press is seen in the frame's Update, not in the physics steps.
+    private void Update()
+    {
+        if (!GameVariables.GamePause && !isRegistered && Input.GetKeyDown(KeyCode.Space))
+        {
+            Rotate();
         }
     }
 

@@ -368,8 +368,9 @@ namespace UnityEngine
             levels[name]();
         }
 
-        // One frame: Start for behaviours not yet started, then FixedUpdate and Update for each.
-        public static void Frame()
+        // One frame: Start for behaviours not yet started, then FixedUpdate for each physics step
+        // the frame holds (one unless told) and Update, for each.
+        public static void Frame(int fixedSteps = 1)
         {
             inFrame = true;
             MonoBehaviour[] behaviours = Object.FindObjectsOfType<MonoBehaviour>();
@@ -378,7 +379,7 @@ namespace UnityEngine
                 behaviour.started = true;
                 behaviour.Send("Start");
             }
-            foreach (string message in new[] { "FixedUpdate", "Update" })
+            foreach (string message in Enumerable.Repeat("FixedUpdate", fixedSteps).Append("Update"))
             {
                 foreach (MonoBehaviour behaviour in behaviours)
                 {

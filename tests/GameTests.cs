@@ -174,9 +174,14 @@ public class GameTests
     public void SpaceTurnsKicksOffWallsAndLeavesO()
     {
         Load("game");
-        FigureControl t = Place(2, 4, 10);
-        Program.Step("Space");
-        Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(0, -1, 0), new Vector3(0, 1, 0), new Vector3(-1, 0, 0) }, Offsets(t));
+        // A press turns once, however many physics steps its frame holds.
+        foreach (int fixedSteps in new[] { 1, 0, 2 })
+        {
+            FigureControl t = Place(2, 4, 10);
+            Input.Hold(new[] { KeyCode.Space });
+            Application.Frame(fixedSteps);
+            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(0, -1, 0), new Vector3(0, 1, 0), new Vector3(-1, 0, 0) }, Offsets(t));
+        }
 
         FigureControl o = Place(1, 4, 10);
         Vector3[] square = Offsets(o);
