@@ -14,9 +14,7 @@ public class EasyScore : MonoBehaviour
     {
         // GameControl writes this key as dificulty + "bestScore". GetInt gives 0 until a best
         // score exists.
-        int EASYint = PlayerPrefs.GetInt("EASYbestScore");
-        string EASYstring = string.Format("{0}", EASYint);
-        label.text = EASYstring;
+        label.text = string.Format("{0}", PlayerPrefs.GetInt("EASYbestScore"));
 
 
     }
