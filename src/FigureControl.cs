@@ -40,19 +40,19 @@ public class FigureControl : MonoBehaviour
 
     private void RegisterFigure()
     {
-        foreach (Transform children in transform)
+        foreach (Transform child in transform)
         {
             // Any block still above the top row ends the game. Nothing further is written, no new
             // piece is requested and the grid is not refreshed.
-            if (children.transform.position.y > GameVariables.field_height - 1)
+            if (child.transform.position.y > GameVariables.field_height - 1)
             {
                 GameVariables.GameOver = true;
                 isRegistered = true;
                 return;
             }
       
-			GameGlass.field[Mathf.RoundToInt(children.transform.position.x), Mathf.RoundToInt(children.transform.position.y)] = 1;
-            children.tag = "RegisteredFigure";
+			GameGlass.field[Mathf.RoundToInt(child.transform.position.x), Mathf.RoundToInt(child.transform.position.y)] = 1;
+            child.tag = "RegisteredFigure";
         }
 
         isRegistered = true;
@@ -198,7 +198,7 @@ public class FigureControl : MonoBehaviour
 
 
 
-		float lastHeigth = GameVariables.field_height;
+		float lastHeight = GameVariables.field_height;
 		int lastHeightIndex = 0;
 		float curY;
 		float tmpY;
@@ -234,16 +234,16 @@ public class FigureControl : MonoBehaviour
 
         for (int i = 0; i < transform.childCount; ++i)
         {
-            if (transform.GetChild(i).transform.position.y - height[i] <= lastHeigth)
+            if (transform.GetChild(i).transform.position.y - height[i] <= lastHeight)
             {
-                lastHeigth = transform.GetChild(i).transform.position.y - height[i];
+                lastHeight = transform.GetChild(i).transform.position.y - height[i];
                 lastHeightIndex = i;
             }
         }
 
         // Worked example: a block at y 5.3 with row 4 filled has gap 1.3. With deltaY 0.5, 1.3 - 1
         // < 0.5, so the figure snaps until that block sits at y 5.
-        if (lastHeigth - 1f < deltaY)
+        if (lastHeight - 1f < deltaY)
         {
             // Offset between the pivot and that block, so setting the pivot places the block on
             // its target row.
