@@ -24,7 +24,7 @@ public class GameControl : MonoBehaviour {
             {
                 PlayerPrefs.SetInt(GameVariables.dificulty + "bestScore", GameVariables.score);
 
-                GooglePlayServices.Instance.PostToLeaderboard(LeaderboardByDifficulity(), GameVariables.bestScore);
+                GooglePlayServices.Instance.PostToLeaderboard(LeaderboardByDifficulty(), GameVariables.bestScore);
             }
         }   
         if (GameVariables.GameOver && Input.GetKeyDown(KeyCode.Y))
@@ -98,7 +98,7 @@ public class GameControl : MonoBehaviour {
     }
 
 
-    private string LeaderboardByDifficulity()
+    private string LeaderboardByDifficulty()
     {
         switch (GameVariables.dificulty)
         {
